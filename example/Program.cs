@@ -52,6 +52,10 @@ public static class Program
 			{
 				Application.platform = RuntimePlatform.IPhonePlayer;
 			}
+			else if (arg == "signedin")
+			{
+				RRPlugins.GetInstance().GameNetwork.CompleteLogin();
+			}
 			else if (pref.Length < 2)
 			{
 				continue;
@@ -75,7 +79,7 @@ public static class Program
 		for (int i = 1; i < args.Length; i++)
 		{
 			string step = args[i];
-			if (step == "tablet" || step == "iphone" || step.Contains("="))
+			if (step == "tablet" || step == "iphone" || step == "signedin" || step.Contains("="))
 			{
 				continue;
 			}

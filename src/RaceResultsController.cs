@@ -294,7 +294,8 @@ public class RaceResultsController : UIController
                 // buttons must be released here.
                 _buttonLocked = false;
                 _raceTotalText.Text = _raceTotal.ToString();
-                _currentTotalText.Text = _currentTotal.ToString();
+                // The career total saved on arrival from the race already holds this race.
+                _currentTotalText.Text = _careerTotal.ToString();
             }
         }
         else

@@ -1,0 +1,58 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Runs the example with its steps and hands back what it printed.
+/// </summary>
+public static class Play
+{
+	public static string Run(params string[] args)
+	{
+		System.IO.TextWriter console = System.Console.Out;
+		StringWriter log = new StringWriter();
+		System.Console.SetOut(log);
+		try
+		{
+			Program.Play(args);
+		}
+		finally
+		{
+			System.Console.SetOut(console);
+		}
+		return log.ToString();
+	}
+
+	/// <summary>
+	/// What a later step prints, as the example plays it.
+	/// </summary>
+	public static string Log(System.Action step)
+	{
+		System.IO.TextWriter console = System.Console.Out;
+		StringWriter log = new StringWriter();
+		System.Console.SetOut(log);
+		try
+		{
+			step();
+			Frames.Step();
+		}
+		finally
+		{
+			System.Console.SetOut(console);
+		}
+		return log.ToString();
+	}
+
+	public static T Find<T>(string name) where T : Component
+	{
+		return Object.FindObjectsOfType(typeof(T)).Cast<T>().FirstOrDefault(c => c.gameObject.name == name);
+	}
+
+	public static string Text(string name)
+	{
+		return Find<SpriteText>(name).Text;
+	}
+}
