@@ -79,7 +79,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return _transform; } }
-		public bool activeSelf { get { return active; } }
 
 		public bool activeInHierarchy
 		{
