@@ -12,32 +12,25 @@ public static class Play
 {
 	public static string Run(params string[] args)
 	{
-		System.IO.TextWriter console = System.Console.Out;
-		StringWriter log = new StringWriter();
-		System.Console.SetOut(log);
-		try
-		{
-			Program.Play(args);
-		}
-		finally
-		{
-			System.Console.SetOut(console);
-		}
-		return log.ToString();
+		return Capture(() => Program.Play(args));
 	}
 
 	/// <summary>
-	/// What a later step prints, as the example plays it.
+	/// What a later step prints, with the frame the example plays after it.
 	/// </summary>
 	public static string Log(System.Action step)
+	{
+		return Capture(() => { step(); Frames.Step(); });
+	}
+
+	private static string Capture(System.Action action)
 	{
 		System.IO.TextWriter console = System.Console.Out;
 		StringWriter log = new StringWriter();
 		System.Console.SetOut(log);
 		try
 		{
-			step();
-			Frames.Step();
+			action();
 		}
 		finally
 		{
