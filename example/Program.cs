@@ -37,6 +37,8 @@ public static class Program
 		Application.platform = RuntimePlatform.Android;
 		Application.levelLoaded -= Build;
 		Application.levelLoaded += Build;
+		// The gamepad plug-in's object, which the game's first scene holds.
+		new GameObject("RRInput").AddComponent<RRInput>();
 
 		// What the race and the menus leave, and the device, are set before the screen loads.
 		foreach (string arg in args.Skip(1))

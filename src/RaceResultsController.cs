@@ -397,8 +397,8 @@ public class RaceResultsController : UIController
 
     /// <summary>
     /// The flag is static, so it survives scene reloads and alternates between results screens. One
-    /// visit may show a video ad in the lite build, and the next shows only a full-screen ad. In
-    /// the full version the first kind of visit shows nothing.
+    /// visit may show a video ad in the lite build, and the next shows only a full-screen ad. The
+    /// full version shows no ads.
     /// </summary>
     private void ShowAd()
     {
@@ -421,7 +421,10 @@ public class RaceResultsController : UIController
         else
         {
             shouldShowVideoAd = true;
-            OnDontShowVideoAd();
+            if(!CONST.IS_FULL_VERSION)
+            {
+                OnDontShowVideoAd();
+            }
         }
     }
 
@@ -1061,11 +1064,14 @@ public class RaceResultsController : UIController
     {
         // Every binding here must have a matching unbind in OnDisableImpl, or handlers outlive the
         // object.
-        RRInput.Instance.BindNavigateEvent(OnChangeNavigation);
-        RRInput.Instance.BindOkEvent(OnItemSelect);
-        RRInput.Instance.BindUpdateEvent(OnControllerUpdate);
-        RRInput.Instance.BindCancelEvent(OnControllerBack);
-        RRInput.Instance.BindDeviceBackEvent(OnControllerBack);
+        if (RRInput.Instance)
+        {
+            RRInput.Instance.BindNavigateEvent(OnChangeNavigation);
+            RRInput.Instance.BindOkEvent(OnItemSelect);
+            RRInput.Instance.BindUpdateEvent(OnControllerUpdate);
+            RRInput.Instance.BindCancelEvent(OnControllerBack);
+            RRInput.Instance.BindDeviceBackEvent(OnControllerBack);
+        }
         PopUpManager.onPopupOpen += OnPopupOpen;
         RRMediation.RRMediationController.INSTANCE.videoAdRequestCancelledEvent += INSTANCE_videoAdRequestCancelledEvent;
         RRMediation.RRMediationController.INSTANCE.videoAdRequestFailedEevent += INSTANCE_videoAdRequestFailedEevent;
@@ -1076,11 +1082,14 @@ public class RaceResultsController : UIController
 
     private void OnDisableImpl()
     {
-        RRInput.Instance.UnbindNavigateEvent(OnChangeNavigation);
-        RRInput.Instance.UnbindOkEvent(OnItemSelect);
-        RRInput.Instance.UnbindUpdateEvent(OnControllerUpdate);
-        RRInput.Instance.UnbindCancelEvent(OnControllerBack);
-        RRInput.Instance.UnbindDeviceBackEvent(OnControllerBack);
+        if (RRInput.Instance)
+        {
+            RRInput.Instance.UnbindNavigateEvent(OnChangeNavigation);
+            RRInput.Instance.UnbindOkEvent(OnItemSelect);
+            RRInput.Instance.UnbindUpdateEvent(OnControllerUpdate);
+            RRInput.Instance.UnbindCancelEvent(OnControllerBack);
+            RRInput.Instance.UnbindDeviceBackEvent(OnControllerBack);
+        }
         PopUpManager.onPopupOpen -= OnPopupOpen;
         RRMediation.RRMediationController.INSTANCE.videoAdRequestCancelledEvent -= INSTANCE_videoAdRequestCancelledEvent;
         RRMediation.RRMediationController.INSTANCE.videoAdRequestFailedEevent -= INSTANCE_videoAdRequestFailedEevent;

@@ -11,23 +11,23 @@ public class RRInput : MonoBehaviour
 	private bool activeController;
 	private InputEventHandler activity, touch, navigate, ok, update, cancel, deviceBack;
 
+	/// <summary>
+	/// The plug-in's object that the game's first scene holds, or null when there is none.
+	/// </summary>
 	public static RRInput Instance
 	{
-		get
-		{
-			if (!instance)
-			{
-				GameObject go = new GameObject("RRInput");
-				DontDestroyOnLoad(go);
-				instance = go.AddComponent<RRInput>();
-			}
-			return instance;
-		}
+		get { return instance ? instance : null; }
 	}
 
 	public static bool AnyActiveController()
 	{
-		return Instance.activeController;
+		return instance && instance.activeController;
+	}
+
+	private void Awake()
+	{
+		instance = this;
+		DontDestroyOnLoad(gameObject);
 	}
 
 	public void BindListenToActivity(InputEventHandler h) { activity += h; }

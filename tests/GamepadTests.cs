@@ -65,4 +65,15 @@ public class GamepadTests
 		Assert.Equal(1, PlayerPrefs.GetInt(CONST.KEY_SUBMIT_SCORE));
 		Assert.Contains("Application.LoadLevel: " + CONST.LEADER_BOARD, log);
 	}
+
+	[Fact]
+	public void WithoutTheGamepadPlugIn_ResultsScreenStillLoadsShowsItsPopupsAndLeaves()
+	{
+		Play.Run(Program.RACE_RESULTS, "race_score=11000.0");
+		Object.Destroy(RRInput.Instance.gameObject);
+		Play.Log(() => Application.LoadLevel(Program.RACE_RESULTS));
+		string log = Play.Log(() => { RRMediation.RRMediationController.INSTANCE.EndAd("closed", 0); Frames.Run(2); });
+		Assert.Contains("PopUp: PopUp_Title_Position / FirstPlace", log);
+		Assert.Contains("Application.LoadLevel: " + CONST.MAIN_MENU, Play.Log(() => Application.LoadLevel(CONST.MAIN_MENU)));
+	}
 }
