@@ -481,20 +481,20 @@ public class RaceResultsController : UIController
 
                 // Non-word runs are removed by splitting and rejoining, so "Ace Driver!" becomes
                 // "AceDriver".
-                string x = string.Empty;
-                string[] pizdec = Regex.Split(textInput, @"\W+");
-                foreach (string str in pizdec)
+                string joinedName = string.Empty;
+                string[] nameParts = Regex.Split(textInput, @"\W+");
+                foreach (string str in nameParts)
                 {
                     print(str);
                     if (str.Length > 0)
                     {
-                        x += str;
+                        joinedName += str;
                     }
                 }
                 // An empty result falls back to "Player".
-                if (x.Length > 0)
+                if (joinedName.Length > 0)
                 {
-                    textInput = x;
+                    textInput = joinedName;
                 }
                 else
                 {
@@ -502,7 +502,7 @@ public class RaceResultsController : UIController
                 }
                 // An unedited placeholder "Enter Name" joins to "EnterName" and is replaced with
                 // "Player".
-                if (x == "EnterName")
+                if (joinedName == "EnterName")
                 {
                     textInput = "Player";
                 }
@@ -678,9 +678,9 @@ public class RaceResultsController : UIController
         {
             // A KEY_RACE_FINISH_TYPE of 0 means time ran out. In that case only the drift type
             // gets a retry prompt, and other types show nothing further.
-            int timeLeft = PlayerPrefs.GetInt(CONST.KEY_RACE_FINISH_TYPE, 0);
+            int finishType = PlayerPrefs.GetInt(CONST.KEY_RACE_FINISH_TYPE, 0);
 
-            if (timeLeft == 0)  // time over
+            if (finishType == 0)  // time over
             {
                 if (_driftType == CONST.DRIFT_TYPE1)
                 {
@@ -928,8 +928,8 @@ public class RaceResultsController : UIController
         {
             // On No, the leaderboard step runs only when the race was finished and not when time
             // ran out.
-            int timeLeft = PlayerPrefs.GetInt(CONST.KEY_RACE_FINISH_TYPE, 0);
-            if (timeLeft != 0)
+            int finishType = PlayerPrefs.GetInt(CONST.KEY_RACE_FINISH_TYPE, 0);
+            if (finishType != 0)
             {
                 OnPopUpLeaderBoard(PopUpResponse.PopUp_No);
             }
