@@ -707,12 +707,7 @@ public class RaceResultsController : UIController
         bool t5Done = PlayerPrefs.GetInt(CONST.TRACK5 + _diffLevel + "_1", 0) == 1;
         bool isCar7Locked = _unlockManager.IsLocked(UnlockKey.Unlock_Car7, _diffLevel);
 
-        bool canUnlock = t1Done && t2Done && t3Done && t4Done && t5Done && isCar7Locked;
-        if (canUnlock)
-        {
-            return true;
-        }
-        return false;
+        return t1Done && t2Done && t3Done && t4Done && t5Done && isCar7Locked;
     }
 
     /// <summary>

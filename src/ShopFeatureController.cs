@@ -51,9 +51,7 @@ public class ShopFeatureController : UIController
 	}
 	
 	private Texture LoadTexture(string fileName) {
-		string suffix = addOnPath + fileName;
-		
-		string path = ASSETS_PATH + suffix;
+		string path = ASSETS_PATH + addOnPath + fileName;
 		
 		print(path);
 		Texture tex = (Texture)Resources.Load (path, typeof(Texture));		
