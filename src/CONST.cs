@@ -27,7 +27,7 @@ public class CONST
 	public const string KEY_RACE_END_TIME = "race_end_time";
 	public const string KEY_RACE_FINISH_TYPE = "race_finish_type";
 	public const string KEY_RACE_FINISH_COUNT = "race_finish_count";
-	public const string KEY_CAREER_TOATL = "career_total";
+	public const string KEY_CAREER_TOTAL = "career_total";
 	public const string KEY_SUBMIT_SCORE = "submit_score";
 	public const string KEY_SHOW_CONGRATS = "show_congrats";
 	public const string KEY_UNLOCKED_TRACK = "unlocked_track";

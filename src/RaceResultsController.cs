@@ -38,7 +38,7 @@ public class RaceResultsController : UIController
 
 
     // Object declaration
-    private GameObject dirftModeTexts;
+    private GameObject driftModeTexts;
     private GameObject practiceModeTexts;
 
     private SpriteText _bronzeCupText;
@@ -164,7 +164,7 @@ public class RaceResultsController : UIController
         panelTitle = o.GetComponent<UIStateToggleBtn>();
         panelTitle.controlIsEnabled = false;
 
-        dirftModeTexts = GameUtil.FindChildByName(panel, "TEXT_DRIFT_RESULT");
+        driftModeTexts = GameUtil.FindChildByName(panel, "TEXT_DRIFT_RESULT");
         practiceModeTexts = GameUtil.FindChildByName(panel, "TEXT_PRACTICE_RESULT");
 
         _trackName = PlayerPrefs.GetString(CONST.KEY_TRACK_NAME, CONST.DEFAULT_TRACK);
@@ -178,20 +178,20 @@ public class RaceResultsController : UIController
         _raceStartTime = PlayerPrefs.GetFloat(CONST.KEY_RACE_START_TIME, 0);
         _raceEndTime = PlayerPrefs.GetFloat(CONST.KEY_RACE_END_TIME, 0);
         // The career total is stored as a float per difficulty and truncated to long here.
-        _careerTotal = (long) PlayerPrefs.GetFloat(CONST.KEY_CAREER_TOATL + _diffLevel.ToString(), 0);
+        _careerTotal = (long) PlayerPrefs.GetFloat(CONST.KEY_CAREER_TOTAL + _diffLevel.ToString(), 0);
 
 
         // Only one text group is looked up. Fields for the other mode stay null, so every use
         // below is guarded by the same drift-type check.
         if (_driftType == CONST.DRIFT_TYPE1)
         {
-            _bronzeCupText = GameUtil.FindChildByName(dirftModeTexts, "bronze_cup_text").GetComponent<SpriteText>();
-            _currentTotalText = GameUtil.FindChildByName(dirftModeTexts, "current_total_text").GetComponent<SpriteText>();
-            _goldenCupText = GameUtil.FindChildByName(dirftModeTexts, "golden_cup_text").GetComponent<SpriteText>();
-            _raceTotalText = GameUtil.FindChildByName(dirftModeTexts, "race_total_text").GetComponent<SpriteText>();
-            _scoreText = GameUtil.FindChildByName(dirftModeTexts, "score_text").GetComponent<SpriteText>();
-            _silverCupText = GameUtil.FindChildByName(dirftModeTexts, "silver_cup_text").GetComponent<SpriteText>();
-            _timeLeftText = GameUtil.FindChildByName(dirftModeTexts, "time_left_text").GetComponent<SpriteText>();
+            _bronzeCupText = GameUtil.FindChildByName(driftModeTexts, "bronze_cup_text").GetComponent<SpriteText>();
+            _currentTotalText = GameUtil.FindChildByName(driftModeTexts, "current_total_text").GetComponent<SpriteText>();
+            _goldenCupText = GameUtil.FindChildByName(driftModeTexts, "golden_cup_text").GetComponent<SpriteText>();
+            _raceTotalText = GameUtil.FindChildByName(driftModeTexts, "race_total_text").GetComponent<SpriteText>();
+            _scoreText = GameUtil.FindChildByName(driftModeTexts, "score_text").GetComponent<SpriteText>();
+            _silverCupText = GameUtil.FindChildByName(driftModeTexts, "silver_cup_text").GetComponent<SpriteText>();
+            _timeLeftText = GameUtil.FindChildByName(driftModeTexts, "time_left_text").GetComponent<SpriteText>();
 
             practiceModeTexts.SetActive(false);
         }
@@ -201,7 +201,7 @@ public class RaceResultsController : UIController
             _timeText = GameUtil.FindChildByName(practiceModeTexts, "time_text").GetComponent<SpriteText>();
             _topSpeedText = GameUtil.FindChildByName(practiceModeTexts, "top_speed_text").GetComponent<SpriteText>();
 
-            dirftModeTexts.SetActive(false);
+            driftModeTexts.SetActive(false);
         }
 
         _unlockManager = UnlockManager.GetInstance();
@@ -333,7 +333,7 @@ public class RaceResultsController : UIController
             PlayerPrefs.SetFloat(CONST.KEY_RACE_SCORE, _raceTotal);         // Save race score for congrats page
             // The career total is kept per difficulty under the key suffixed with _diffLevel, and
             // stored as a float. It is cast back to long when read.
-            PlayerPrefs.SetFloat(CONST.KEY_CAREER_TOATL + _diffLevel.ToString(), _careerTotal + _raceTotal); // save do it before showing the congrats page
+            PlayerPrefs.SetFloat(CONST.KEY_CAREER_TOTAL + _diffLevel.ToString(), _careerTotal + _raceTotal); // save do it before showing the congrats page
         }
 
         ShowAd();
@@ -353,7 +353,7 @@ public class RaceResultsController : UIController
 			// careerTotal already includes it.
 			long bestCombo = (long) PlayerPrefs.GetFloat(CONST.KEY_RACE_BEST_COMBO, 0);
 			long bestScore = (long) PlayerPrefs.GetFloat(CONST.KEY_RACE_SCORE, 0);
-			long careerTotal = (long) PlayerPrefs.GetFloat(CONST.KEY_CAREER_TOATL + diffLevel.ToString(), 0);
+			long careerTotal = (long) PlayerPrefs.GetFloat(CONST.KEY_CAREER_TOTAL + diffLevel.ToString(), 0);
 
 			// Report leaderboard score
 			if (_driftType == CONST.DRIFT_TYPE1)
@@ -1010,7 +1010,7 @@ public class RaceResultsController : UIController
 
         // Focus is restored only when the current nav cannot be used. Submit is preferred while
         // the name popup is open.
-        if (navButtonList.Count > 0 && CanBeActiveNav() && !CanUseCaurrentNav)
+        if (navButtonList.Count > 0 && CanBeActiveNav() && !CanUseCurrentNav)
         {
             if (isLeaderboardPopupVisible && !btnSubmit.IsHidden())
             {

@@ -128,7 +128,7 @@ public class UIController : MonoBehaviour
 		return nav.item.activeInHierarchy && (btn == null || !btn.IsHidden());
 	}
 
-	protected bool CanUseCaurrentNav
+	protected bool CanUseCurrentNav
 	{
 		get { return currentNav != null && IsUsable(currentNav); }
 	}
@@ -205,7 +205,7 @@ public class UIController : MonoBehaviour
 
 	protected void OnChangeNavigation(ref eInputEvent evt)
 	{
-		if (!CanUseCaurrentNav)
+		if (!CanUseCurrentNav)
 		{
 			return;
 		}
@@ -228,7 +228,7 @@ public class UIController : MonoBehaviour
 
 	protected void OnItemSelect(ref eInputEvent evt)
 	{
-		if (CanUseCaurrentNav)
+		if (CanUseCurrentNav)
 		{
 			currentNav.target.SendMessage(currentNav.method, null, SendMessageOptions.DontRequireReceiver);
 		}
@@ -251,7 +251,7 @@ public class UIController : MonoBehaviour
 
 	protected virtual void OnGamePadOpen()
 	{
-		if (!CanUseCaurrentNav)
+		if (!CanUseCurrentNav)
 		{
 			FindNextNav();
 		}

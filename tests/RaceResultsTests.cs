@@ -19,13 +19,13 @@ public class RaceResultsTests
 		Assert.Equal("6200", Play.Text("race_total_text"));
 		Assert.Equal("7200", Play.Text("current_total_text"));
 		Assert.Equal(6200f, PlayerPrefs.GetFloat(CONST.KEY_RACE_SCORE));
-		Assert.Equal(7200f, PlayerPrefs.GetFloat(CONST.KEY_CAREER_TOATL + "0"));
+		Assert.Equal(7200f, PlayerPrefs.GetFloat(CONST.KEY_CAREER_TOTAL + "0"));
 
 		// Back from the leaderboard: nothing is added again and the buttons are free.
 		Play.Run(SCREEN, "race_score=6200.0", "career_total0=7200.0", CONST.KEY_PREV_SCENE + "=" + CONST.LEADER_BOARD, "ad", "closed");
 		Assert.Equal("6200", Play.Text("race_total_text"));
 		Assert.Equal("7200", Play.Text("current_total_text"));
-		Assert.Equal(7200f, PlayerPrefs.GetFloat(CONST.KEY_CAREER_TOATL + "0"));
+		Assert.Equal(7200f, PlayerPrefs.GetFloat(CONST.KEY_CAREER_TOTAL + "0"));
 		Assert.Contains("UI sound: SELECT_SOUND", Play.Log(() => Play.Find<UIButton>("BUTTON_LEFTARROW").Press()));
 	}
 
