@@ -96,9 +96,9 @@ public class RaceResultsController : UIController
     {
         base.Awake();
 
-        an = Instantiate(Resources.Load(CONST.PREFAB_BASE_PATH + "RACE_RESULTS_" + CONST.GetResolutionText())) as GameObject;
+        screenRoot = Instantiate(Resources.Load(CONST.PREFAB_BASE_PATH + "RACE_RESULTS_" + CONST.GetResolutionText())) as GameObject;
         // The width is scaled by the aspect ratio plus a fix-up, while y and z are left at 1.
-        an.transform.localScale = new Vector3(CONST.DELTA_RATIO + LOCAL_SCALE_FIX, 1, 1);
+        screenRoot.transform.localScale = new Vector3(CONST.DELTA_RATIO + LOCAL_SCALE_FIX, 1, 1);
 
         leaderBoardPopUp = Instantiate(Resources.Load(CONST.PREFAB_BASE_PATH + "SUBMITSCORE_POPUP_" + CONST.GetResolutionText())) as GameObject;
         leaderBoardPopUp.transform.localScale = new Vector3(CONST.DELTA_RATIO + LOCAL_SCALE_FIX, 1, 1);
@@ -129,7 +129,7 @@ public class RaceResultsController : UIController
         #endregion submit pop up
 
         GameObject o = null;
-        GameObject ui_buttons = GameUtil.FindChildByName(an, "UI_BUTTONS");
+        GameObject ui_buttons = GameUtil.FindChildByName(screenRoot, "UI_BUTTONS");
 
         // back button
         o = GameUtil.FindChildByName(ui_buttons, "BUTTON_LEFTARROW");
@@ -152,11 +152,11 @@ public class RaceResultsController : UIController
         btnList[2].methodToInvoke = "OnLeaderBoardButtonTouch";
         GameObject btnMid = o;
 
-        GameObject panel = GameUtil.FindChildByName(an, "UI_SCORE_PANEL");
+        GameObject panel = GameUtil.FindChildByName(screenRoot, "UI_SCORE_PANEL");
         panelBG = panel.GetComponent<UIStateToggleBtn>();
         panelBG.controlIsEnabled = false;
 
-        o = GameUtil.FindChildByName(an, "UI_TITLE_RESULTS");
+        o = GameUtil.FindChildByName(screenRoot, "UI_TITLE_RESULTS");
         uiTitle = o.GetComponent<UIStateToggleBtn>();
         uiTitle.controlIsEnabled = false;
 
@@ -341,7 +341,7 @@ public class RaceResultsController : UIController
         // Turn off top title text box if mediation is being used
         if (RRPlugins.GetInstance().MediationController.IsImplemented())
         {
-            an.transform.FindChild("UI_TITLE_RESULTS").gameObject.SetActive(false);
+            screenRoot.transform.FindChild("UI_TITLE_RESULTS").gameObject.SetActive(false);
         }
 
         // submit score to leaderboard and achievements

@@ -17,7 +17,7 @@ public class UIController : MonoBehaviour
 	/// <summary>
 	/// The screen's root GameObject, instanced from its view by the screen.
 	/// </summary>
-	protected GameObject an;
+	protected GameObject screenRoot;
 
 	protected List<NavButton> navButtonList = new List<NavButton>();
 	private NavButton currentNav;
